@@ -27,7 +27,7 @@ namespace Phase10
         public Pile discardPile = new Pile();
 
         public GameSettings gameSettings;
-        private System.Random stockPileRandom = new System.Random();
+        private static System.Random stockPileRandom = new System.Random();
         
         public GameState()
         {

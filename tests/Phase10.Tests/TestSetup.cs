@@ -1,0 +1,4 @@
+using Xunit;
+
+// the engine stand-in and the game keep static state: one test at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
