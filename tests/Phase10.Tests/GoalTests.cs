@@ -46,7 +46,7 @@ namespace Phase10.Tests
         [Theory]
         [InlineData(new[] { 7, 0, 7 }, true)]
         [InlineData(new[] { 7, 7 }, false)]
-        [InlineData(new[] { 7, 7, -1 }, false)]
+        [InlineData(new[] { -1, 7, 7 }, false)]
         [InlineData(new[] { 7, 8, 7 }, false)]
         [InlineData(new[] { 0, 0, 0 }, false)]
         public void SetGoal_IsGroupValide(int[] values, bool valid)
@@ -71,7 +71,7 @@ namespace Phase10.Tests
         [Theory]
         [InlineData(new[] { 2, 0, 2 }, true)]
         [InlineData(new[] { 2, 3, 2 }, false)]
-        [InlineData(new[] { 2, 2, -1 }, false)]
+        [InlineData(new[] { -1, 0, 0 }, false)]
         [InlineData(new[] { 0, 0, 0 }, false)]
         public void SameColorGoal_IsGroupValide(int[] colors, bool valid)
         {
