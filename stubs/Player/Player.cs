@@ -78,7 +78,13 @@ public class Player
                     return "unknown command: " + words[0] + "\n";
             }
 
+            string scene = SceneManager.LoadedSceneName;
             EngineHost.RunFrame();
+            if (SceneManager.LoadedSceneName != scene)
+            {
+                // a scene loaded at the end of the frame is drawn once its first frame has run Start
+                EngineHost.RunFrame();
+            }
         }
         catch (Exception e)
         {

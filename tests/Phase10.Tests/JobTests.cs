@@ -22,6 +22,7 @@ public class JobTests
         Assert.Contains("New game [New Game]", menu);
         Assert.Contains("Statistics [Game stats]", menu);
         Assert.DoesNotContain("Resume", menu);
+        Assert.DoesNotContain("Resume", s.Do("click Statistics", "key Escape", "show"));
 
         s.Do("click Exit");
         Assert.True(EngineHost.QuitRequested);
