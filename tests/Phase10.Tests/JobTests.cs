@@ -105,14 +105,7 @@ public class JobTests
     public void AfterCompletingCardsThatFitAreHitOnACompletedGroup()
     {
         var s = new PlayerSession();
-        s.StartGame(2, state =>
-        {
-            PlayerState me = state.GetPlayerState(0);
-            me.FirstGroup.AddRange(new[] { C(1000, 5), C(1001, 5, 2), C(1002, 5, 3) });
-            me.SecondGroup.AddRange(new[] { C(1003, 7), C(1004, 7, 2), C(1005, 7, 3) });
-            me.PhaseCompleted = true;
-            me.HandCards = new List<Card> { C(1006, 5, 4), C(1007, 9), C(1008, 10) };
-        });
+        s.StartGame(2, state => LaidPhase(state, C(1006, 5, 4), C(1007, 9), C(1008, 10)));
 
         s.Do("click Stock", "drag Id=1006, Player 0 goal 1", "drag Id=1007, Player 0 goal 1");
 
@@ -154,6 +147,16 @@ public class JobTests
         WaitForTurn(s, 0);
         PlayerState other = s.State.GetPlayerState(2);
         Assert.Equal(10, other.HandCards.Count + other.FirstGroup.Count + other.SecondGroup.Count);
+    }
+
+    // player 0 has laid phase 1, two sets of three, and holds the given cards
+    private static void LaidPhase(GameState state, params Card[] hand)
+    {
+        PlayerState me = state.GetPlayerState(0);
+        me.FirstGroup.AddRange(new[] { C(1000, 5), C(1001, 5, 2), C(1002, 5, 3) });
+        me.SecondGroup.AddRange(new[] { C(1003, 7), C(1004, 7, 2), C(1005, 7, 3) });
+        me.PhaseCompleted = true;
+        me.HandCards = hand.ToList();
     }
 
     private static void WaitForTurn(PlayerSession s, int player)
@@ -198,11 +201,7 @@ public class JobTests
         var s = new PlayerSession();
         s.StartGame(2, state =>
         {
-            PlayerState me = state.GetPlayerState(0);
-            me.FirstGroup.AddRange(new[] { C(1000, 5), C(1001, 5, 2), C(1002, 5, 3) });
-            me.SecondGroup.AddRange(new[] { C(1003, 7), C(1004, 7, 2), C(1005, 7, 3) });
-            me.PhaseCompleted = true;
-            me.HandCards = new List<Card> { C(1006, 2) };
+            LaidPhase(state, C(1006, 2));
             state.cardDrawn = true;
             state.GetPlayerState(1).HandCards = new List<Card> { C(1007, 11), C(1008, 0, 5), C(1009, 3) };
         });
