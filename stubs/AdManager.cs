@@ -5,8 +5,6 @@ using UnityEngine.Events;
 
 public class AdManager : MonoBehaviour
 {
-    public int rewardVideosWatched;
-
     public bool IsRewadVideoLoaded
     {
         get { return true; }
@@ -14,7 +12,6 @@ public class AdManager : MonoBehaviour
 
     public void ShowRewardVideo(UnityAction onRewarded)
     {
-        rewardVideosWatched++;
         Debug.Log("AdManager stand-in: rewarded video counted as watched");
         onRewarded();
     }

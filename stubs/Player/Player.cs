@@ -22,6 +22,7 @@ public class Player
 
     public static void Main()
     {
+        Console.OutputEncoding = new UTF8Encoding(false);
         Player player = new Player();
         string line;
 

@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
         public int pixelWidth => 1280;
         public int pixelHeight => 720;
         public float aspect => (float)pixelWidth / pixelHeight;
@@ -55,14 +54,6 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public const int AllLayers = -1;
-        public const int DefaultRaycastLayers = -5;
-
-        public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results)
-        {
-            return OverlapPointNonAlloc(point, results, DefaultRaycastLayers);
-        }
-
         // Active, enabled colliders on the mask's layers that hold the point, in creation order.
         public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask)
         {
@@ -156,27 +147,11 @@ namespace UnityEngine
         }
     }
 
-    // Plays nothing: Play() (and playOnAwake when the source becomes active and enabled) counts plays.
+    // Plays nothing.
     public class AudioSource : Behaviour
     {
-        public bool playOnAwake { get; set; } = true;
-
-        // Not in Unity: how often Play() ran, so a host or test can see the sound was started.
-        public int playCount;
-
-        public void Play() => playCount++;
-
-        internal override void EngineOnEnable()
+        public void Play()
         {
-            if (playOnAwake)
-            {
-                Play();
-            }
-        }
-
-        internal override void OnCloned()
-        {
-            playCount = 0;
         }
     }
 }

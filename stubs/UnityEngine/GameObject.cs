@@ -11,7 +11,6 @@ namespace UnityEngine
         internal List<Component> m_Components = new List<Component>();
         internal Transform m_Transform;
         internal bool m_Active = true;
-        internal bool m_DontDestroyOnLoad;
 
         public GameObject() : this("New Game Object")
         {
@@ -275,8 +274,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
-
         internal virtual void EngineAwake()
         {
         }
@@ -303,19 +300,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.m_Finished = true;
-            }
-        }
-
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
-
-        public void CancelInvoke() => Engine.CancelInvokes(this);
 
         public static void print(object message) => Debug.Log(message);
     }

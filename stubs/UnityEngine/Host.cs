@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         public static float time => (float)Engine.s_Time;
         public static float deltaTime => (float)(Engine.FrameSeconds * Engine.s_TimeScale);
-        public static int frameCount => Engine.s_FrameCount;
 
         public static float timeScale
         {
@@ -98,7 +97,6 @@ namespace UnityEngine
         private volatile bool m_IsDone;
 
         public bool isDone => m_IsDone;
-        public float progress => m_IsDone ? 1f : 0f;
 
         internal void SetDone() => m_IsDone = true;
     }
@@ -629,18 +627,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        internal Scene(string name)
-        {
-            this.name = name;
-        }
-
-        public string name { get; }
-
-        public bool IsValid() => !string.IsNullOrEmpty(name);
-    }
-
     public static class SceneManager
     {
         private static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>();
@@ -666,8 +652,6 @@ namespace UnityEngine.SceneManagement
             s_Pending = sceneName;
         }
 
-        public static Scene GetActiveScene() => new Scene(s_Loaded);
-
         // Not part of Unity: the name of the scene loaded last ("" before the first load), for the host.
         public static string LoadedSceneName => s_Loaded;
 
@@ -688,10 +672,7 @@ namespace UnityEngine.SceneManagement
             s_Pending = null;
             foreach (GameObject go in Engine.s_Roots.ToArray())
             {
-                if (!go.m_DontDestroyOnLoad)
-                {
-                    Object.Destroy(go);
-                }
+                Object.Destroy(go);
             }
 
             s_Loaded = name;

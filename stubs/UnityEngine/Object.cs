@@ -30,8 +30,6 @@ namespace UnityEngine
             m_Name = value ?? string.Empty;
         }
 
-        public int GetInstanceID() => m_InstanceId;
-
         internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.m_Destroyed;
 
         public static bool operator ==(Object x, Object y)
@@ -69,15 +67,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Cloner.Instantiate(original);
 
         public static void Destroy(Object obj) => Engine.Destroy(obj);
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (!IsNull(go))
-            {
-                go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-            }
-        }
 
         internal Object ShallowCopy()
         {
@@ -145,7 +134,6 @@ namespace UnityEngine
             }
 
             copy.m_Transform.m_Parent = null;
-            copy.m_DontDestroyOnLoad = false;
             copy.name = source.name + "(Clone)";
             foreach (Object clone in clones)
             {

@@ -83,26 +83,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "string", value ?? string.Empty);
 
-        public static bool HasKey(string key)
-        {
-            lock (s_Lock)
-            {
-                return Load().ContainsKey(key);
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-            {
-                Save(new SortedDictionary<string, string[]>(StringComparer.Ordinal));
-            }
-        }
-
-        public static void Save()
-        {
-        }
-
         private static T Get<T>(string key, string type, T defaultValue, Func<string, T> parse)
         {
             string[] entry;
@@ -226,8 +206,6 @@ namespace UnityEngine
                 : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
         }
 
-        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, s_Settings);
-
         private sealed class FieldContractResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
@@ -274,7 +252,7 @@ namespace UnityEngine
     }
 
     // Only reached on Android.
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -284,10 +262,6 @@ namespace UnityEngine
         public T GetStatic<T>(string fieldName)
         {
             throw new NotSupportedException("AndroidJavaObject is only available on Android.");
-        }
-
-        public void Dispose()
-        {
         }
     }
 }
@@ -309,12 +283,11 @@ namespace UnityEngine.Networking
 
     public sealed class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     // Sends a real HTTP request on a worker thread; the frame is never blocked. Simplified: isNetworkError is
-    // also true for an answer outside 2xx (isHttpError tells those apart).
-    public class UnityWebRequest : IDisposable
+    // also true for an answer outside 2xx.
+    public class UnityWebRequest
     {
         private byte[] m_Body;
         private string m_ContentType;
@@ -323,10 +296,8 @@ namespace UnityEngine.Networking
         public string url { get; set; }
         public string method { get; set; } = "GET";
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandlerBuffer();
-        public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get; private set; }
         public bool isDone => m_IsDone;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
@@ -347,7 +318,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            var operation = new UnityWebRequestAsyncOperation();
             ThreadPool.QueueUserWorkItem(_ => Perform(operation));
             return operation;
         }
@@ -396,7 +367,6 @@ namespace UnityEngine.Networking
         private void Complete(HttpWebResponse response)
         {
             int code = (int)response.StatusCode;
-            responseCode = code;
             using (Stream stream = response.GetResponseStream())
             using (var buffer = new MemoryStream())
             {
@@ -409,14 +379,9 @@ namespace UnityEngine.Networking
 
             if (code < 200 || code >= 300)
             {
-                isHttpError = true;
                 isNetworkError = true;
                 error = "HTTP/1.1 " + code + " " + response.StatusDescription;
             }
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -26,8 +26,6 @@ namespace UnityEngine
             set => m_Scale = value;
         }
 
-        public Vector3 lossyScale => m_Scale;
-
         public Transform parent
         {
             get => m_Parent;

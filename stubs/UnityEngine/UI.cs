@@ -37,8 +37,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => m_Listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => m_Listeners.RemoveAll(l => l == call);
-
         public void RemoveAllListeners() => m_Listeners.Clear();
 
         public void Invoke()
@@ -62,8 +60,6 @@ namespace UnityEngine.Events
         private List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => m_Listeners.RemoveAll(l => l == call);
 
         public void RemoveAllListeners() => m_Listeners.Clear();
 
@@ -142,7 +138,6 @@ namespace UnityEngine.UI
 
     public class Selectable : MonoBehaviour
     {
-        public bool interactable { get; set; } = true;
     }
 
     public class Button : Selectable
@@ -170,8 +165,6 @@ namespace UnityEngine.UI
             get => m_IsOn;
             set => Set(value, true);
         }
-
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         private void Set(bool value, bool notify)
         {
@@ -237,8 +230,6 @@ namespace UnityEngine.UI
             get => m_Value;
             set => Set(value, true);
         }
-
-        public void SetValueWithoutNotify(float input) => Set(input, false);
 
         private void Set(float input, bool notify)
         {

@@ -101,7 +101,7 @@ namespace Phase10.Tests
             state.ComputeCardPoints();
             state.ComputeCardPoints();
 
-            Assert.Equal(new[] { 5 + 5 + 10 + 10 + 15 + 20 + 15 }, open.roundPoints);
+            Assert.Equal(new[] { 5 + 10 + 10 + 10 + 15 + 20 + 15 }, open.roundPoints);
             Assert.Equal(new[] { 10 }, done.roundPoints);
         }
 

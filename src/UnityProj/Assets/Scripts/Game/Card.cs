@@ -82,7 +82,7 @@ namespace Phase10
                     return 20;
                 else if (IsSkipCard)
                     return 15;
-                else if (Value > 10)
+                else if (Value >= 10)
                     return 10;
 
                 return 5;
