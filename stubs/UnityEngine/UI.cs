@@ -163,10 +163,10 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => m_IsOn;
-            set => Set(value, true);
+            set => Set(value);
         }
 
-        private void Set(bool value, bool notify)
+        private void Set(bool value)
         {
             if (m_IsOn == value)
             {
@@ -174,10 +174,7 @@ namespace UnityEngine.UI
             }
 
             m_IsOn = value;
-            if (notify)
-            {
-                onValueChanged.Invoke(value);
-            }
+            onValueChanged.Invoke(value);
         }
     }
 
@@ -200,7 +197,7 @@ namespace UnityEngine.UI
             set
             {
                 m_MinValue = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
@@ -210,7 +207,7 @@ namespace UnityEngine.UI
             set
             {
                 m_MaxValue = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
@@ -220,7 +217,7 @@ namespace UnityEngine.UI
             set
             {
                 m_WholeNumbers = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
@@ -228,10 +225,10 @@ namespace UnityEngine.UI
         public float value
         {
             get => m_Value;
-            set => Set(value, true);
+            set => Set(value);
         }
 
-        private void Set(float input, bool notify)
+        private void Set(float input)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_WholeNumbers)
@@ -245,10 +242,7 @@ namespace UnityEngine.UI
             }
 
             m_Value = v;
-            if (notify)
-            {
-                onValueChanged.Invoke(v);
-            }
+            onValueChanged.Invoke(v);
         }
     }
 }
