@@ -287,7 +287,7 @@ namespace UnityEngine.Networking
 
     // Sends a real HTTP request on a worker thread; the frame is never blocked. Simplified: isNetworkError is
     // also true for an answer outside 2xx.
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private byte[] m_Body;
         private string m_ContentType;
@@ -382,6 +382,13 @@ namespace UnityEngine.Networking
                 isNetworkError = true;
                 error = "HTTP/1.1 " + code + " " + response.StatusDescription;
             }
+        }
+
+        // Drops the body and the downloaded data, as Unity frees its native buffers.
+        public void Dispose()
+        {
+            m_Body = null;
+            downloadHandler = null;
         }
     }
 }

@@ -317,6 +317,10 @@ public class JobTests
 
         s.StartGame(2);
         Assert.Contains("Player 0 goal 1 label: Drillinge", s.Show());
+
+        var french = new PlayerSession(null, "fr_FR.UTF-8");
+        french.StartGame(2);
+        Assert.Contains("Undo [Undo]", french.Show());
     }
 
     [Fact]

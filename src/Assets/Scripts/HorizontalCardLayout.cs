@@ -52,6 +52,10 @@ public class HorizontalCardLayout2 : BaseLayout2
                 break;
             }
         }
+        if (myPos >= 0 && myPos < index)
+        {
+            index--; // the child itself is counted in index and leaves its own slot
+        }
         child.SetParent(this.transform);
         child.SetSiblingIndex(index);
         if (myPos != index)

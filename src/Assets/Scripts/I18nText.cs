@@ -309,7 +309,7 @@ Players end the round by playing all of the cards from their hand. The player wh
     public static string GetI18nString(string key)
     {
         var localMap = I18N.ContainsKey(SystemLanguage) ? I18N[SystemLanguage] : I18N[SystemLanguage.English] ;
-        return localMap.ContainsKey(key) ? localMap[key] : key;
+        return localMap.ContainsKey(key) ? localMap[key] : I18N[SystemLanguage.English].ContainsKey(key) ? I18N[SystemLanguage.English][key] : key;
     }
 
     private void OnEnable()

@@ -110,5 +110,6 @@ public class PlayerStatisticsController : MonoBehaviour {
                 worldRank.text = rankResolved.ToString();
             }
         }
+        post.Dispose();
     }
 }

@@ -78,7 +78,7 @@ namespace Phase10
                 case 2:
                     return new SameColorGoal(cards);
                 default:
-                    return new SetGoal(cards);
+                    return new SetGoal(Math.Min(5, cards));
             }
         }
 

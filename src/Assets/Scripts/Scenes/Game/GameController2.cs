@@ -198,6 +198,7 @@ public class GameController2 : MonoBehaviour
         if (firstLoad)
         {
             GetComponent<AudioSource>().Play();
+            firstLoad = false;
         }
 
         player0.SetPlayerActive(GameState.currentPlayerIndex == 0);
