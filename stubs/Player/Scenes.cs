@@ -222,11 +222,11 @@ public static class Scenes
         return controller;
     }
 
-    private static OkDialogControlller MakeDialog()
+    private static OkDialogController MakeDialog()
     {
         GameObject dialog = Make("Dialog", null);
         dialog.AddComponent<Animator>().SetBool("hidden", true);
-        OkDialogControlller controller = dialog.AddComponent<OkDialogControlller>();
+        OkDialogController controller = dialog.AddComponent<OkDialogController>();
         controller.textField = MakeText("Dialog text", dialog.transform, string.Empty, false);
         controller.btOk = MakeButton("OK", dialog.transform, "ok", null);
         controller.btCancel = MakeButton("Cancel", dialog.transform, "cancel", null);

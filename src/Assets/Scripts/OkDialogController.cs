@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-public class OkDialogControlller : MonoBehaviour
+public class OkDialogController : MonoBehaviour
 {
     public Text textField;
     public Button btOk;

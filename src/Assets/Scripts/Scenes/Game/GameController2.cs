@@ -13,7 +13,7 @@ public class GameController2 : MonoBehaviour
     public DiscardPileController2 discardPile;
     public StapleLayout actionCardDiscardPile;
     public PlayerController2 player0, player1, player2, player3;
-    public OkDialogControlller okDialog;
+    public OkDialogController okDialog;
     public GameObject Fireworks;
     public GameObject GameLoseAudio;
     public GameObject PhaseLoseAudio;
