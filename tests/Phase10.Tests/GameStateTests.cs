@@ -52,7 +52,7 @@ namespace Phase10.Tests
         }
 
         [Fact]
-        public void StartNexRound_MovesCompletedPlayersOn()
+        public void StartNextRound_MovesCompletedPlayersOn()
         {
             var state = Game.StartNewGame(new GameSettings { Players = 3 });
             var last = state.Phases.Count - 1;
@@ -68,7 +68,7 @@ namespace Phase10.Tests
             state.currentPlayerIndex = 1;
             state.cardDrawn = true;
 
-            state.StartNexRound();
+            state.StartNextRound();
 
             Assert.Equal(new[] { 0, 1, last }, p.Select(s => s.currentPhaseNumber));
             Assert.Equal(new[] { state.Phases[0], state.Phases[1], state.Phases[last] }, p.Select(s => s.CurrentPhase));

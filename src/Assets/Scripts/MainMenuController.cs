@@ -15,7 +15,7 @@ public class MainMenuController : MonoBehaviour
     /// Run on amazon fire.
     /// </summary>
     /// <returns><c>true</c>, if on amazon fire, <c>false</c> otherwise.</returns>
-    public static bool RunninOnAmazonFire()
+    public static bool RunningOnAmazonFire()
     {
         if (Application.platform != RuntimePlatform.Android)
         {

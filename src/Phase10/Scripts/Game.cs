@@ -235,62 +235,62 @@ namespace Phase10
 
         public static void DisposeSkipCard(GameState state, Card cardToDispose)
         {
-            var ps = state.CurrentPlayerState;
-            PlayerState tps = null;
-            var dis = state.PlayerStates.FindAll(s => (s != ps && s.ActionCard == null));
-            foreach (var aps in dis)
+            var playerState = state.CurrentPlayerState;
+            PlayerState targetState = null;
+            var receivers = state.PlayerStates.FindAll(s => (s != playerState && s.ActionCard == null));
+            foreach (var otherState in receivers)
             {
-                if (tps == null)
+                if (targetState == null)
                 {
-                    tps = aps;
+                    targetState = otherState;
                     continue;
                 }
 
-                if (tps.HandCards.Count > aps.HandCards.Count)
+                if (targetState.HandCards.Count > otherState.HandCards.Count)
                 {
-                    tps = aps;
+                    targetState = otherState;
                 }
             }
 
-            if (tps != null && tps.PhaseCompleted)
+            if (targetState != null && targetState.PhaseCompleted)
             {
-                tps.ActionCard = cardToDispose;
+                targetState.ActionCard = cardToDispose;
                 return;
             }
 
-            tps = null;
-            foreach (var aps in state.PlayerStates)
+            targetState = null;
+            foreach (var otherState in state.PlayerStates)
             {
-                if ((aps == ps) || aps.ActionCard != null)
+                if ((otherState == playerState) || otherState.ActionCard != null)
                 {
                     continue;
                 }
 
-                if (aps.currentPhaseNumber > ps.currentPhaseNumber)
+                if (otherState.currentPhaseNumber > playerState.currentPhaseNumber)
                 {
-                    if (tps != null && tps.currentPhaseNumber > aps.currentPhaseNumber)
+                    if (targetState != null && targetState.currentPhaseNumber > otherState.currentPhaseNumber)
                     {
                         continue;
                     }
 
-                    tps = aps;
+                    targetState = otherState;
                 }
             }
 
-            if (tps != null)
+            if (targetState != null)
             {
-                tps.ActionCard = cardToDispose;
+                targetState.ActionCard = cardToDispose;
                 return;
             }
 
-            if (dis.Count < 1)
+            if (receivers.Count < 1)
             {
                 state.discardPile.Push(cardToDispose);
                 return;
             }
 
-            tps = dis[RND.Next(0, dis.Count)];
-            tps.ActionCard = cardToDispose;
+            targetState = receivers[RND.Next(0, receivers.Count)];
+            targetState.ActionCard = cardToDispose;
         }
 
         private static bool CompletePhase(GameState state)

@@ -156,7 +156,7 @@ namespace Phase10
                 ps.SortCards();
         }
 
-        public void StartNexRound()
+        public void StartNextRound()
         {
             currentRound++;
             currentPlayerIndex = 0;
@@ -193,15 +193,15 @@ namespace Phase10
 
         public PlayerState AddPlayer(string uuid, string name)
         {
-            PlayerState row = new PlayerState(uuid, name);
-            PlayerStates.Add(row);
+            PlayerState playerState = new PlayerState(uuid, name);
+            PlayerStates.Add(playerState);
             
-            row.CurrentPhase = Phases[0];
-            row.currentPhaseNumber = 0;
+            playerState.CurrentPhase = Phases[0];
+            playerState.currentPhaseNumber = 0;
             
-            InitiateHandcards(row, PlayerStates.Count > 1);
+            InitiateHandcards(playerState, PlayerStates.Count > 1);
 
-            return row;
+            return playerState;
         }
 
         public void InitiateHandcards(PlayerState ps, bool forAIPlayer)
@@ -217,20 +217,20 @@ namespace Phase10
             int i = 0;
             while (i++ < 50)
             {
-                Card crd = GenerateRandomCard(cardIdSequence++);
+                Card card = GenerateRandomCard(cardIdSequence++);
 
-                if (valueOnly && !crd.IsValueCard)
+                if (valueOnly && !card.IsValueCard)
                     continue;
                 
                 if (!valueOnly && forAIPlayer && 
                     stockPileRandom.Next(0, 100) < (DIFFICULTY_PERCENT_FACTOR * gameSettings.Difficulty))
                 {
                     Debug.Log("Tune card");
-                    crd.Value = 0;
-                    crd.color = 0;
+                    card.Value = 0;
+                    card.color = 0;
                 }
 
-                return crd;
+                return card;
             }
 
             Debug.LogWarning("Break loop because of exeeding tries counter");

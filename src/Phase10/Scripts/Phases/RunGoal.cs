@@ -100,12 +100,12 @@ namespace Phase10
 
             for (int i = 0; i < group.Count; i++)
             {
-                Card row = group[i];
+                Card card = group[i];
 
-                if (row.IsSkipCard)
+                if (card.IsSkipCard)
                     return false;
 
-                if (row.IsValueCard)
+                if (card.IsValueCard)
                 {
                     hasValue = true;
 

@@ -40,7 +40,7 @@ public class GameController2 : MonoBehaviour
 
     private Stack<GameState> moveHistory = new Stack<GameState>();
 
-    public static GameState GameStateStastic
+    public static GameState GameStateStatic
     {
         get
         {
@@ -59,7 +59,7 @@ public class GameController2 : MonoBehaviour
     {
         get
         {
-            return GameStateStastic;
+            return GameStateStatic;
         }
     }
 
@@ -160,7 +160,7 @@ public class GameController2 : MonoBehaviour
         return false;
     }
 
-    PlayerController2 GetPlayerControllert(int playerIndex)
+    PlayerController2 GetPlayerController(int playerIndex)
     {
         switch (playerIndex)
         {

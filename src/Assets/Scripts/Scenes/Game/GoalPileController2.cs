@@ -39,11 +39,11 @@ public class GoalPileController2 : MonoBehaviour, ICardReceiver
             if (firstLayout)
             {
                 firstLayout = false;
-                RectTransform stockPos = this.cardContainer.GetComponent<RectTransform>();
+                RectTransform containerRect = this.cardContainer.GetComponent<RectTransform>();
 
                 foreach (CardController2 card in cards)
                 {
-                    stockPos.PositionAndScaleToMatch(card.transform);
+                    containerRect.PositionAndScaleToMatch(card.transform);
                 }
 
                 firstLayout = false;

@@ -17,11 +17,11 @@ public class HandCardPileController2 : MonoBehaviour, ICardReceiver
     {
         if (firstLayout)
         {
-            RectTransform stockPos = this.cardContainer.GetComponent<RectTransform>();
+            RectTransform containerRect = this.cardContainer.GetComponent<RectTransform>();
            
             foreach (CardController2 card in childs)
             {
-                stockPos.PositionAndScaleToMatch(card.transform);
+                containerRect.PositionAndScaleToMatch(card.transform);
             }
 
          

@@ -51,7 +51,7 @@ public class GameSummaryController : MonoBehaviour
             return;
         }
 
-        GameState.StartNexRound();
+        GameState.StartNextRound();
         sceneLoader.LoadGameScene(true);
     }
 }
