@@ -10,7 +10,6 @@ public static class CameraExtensions {
 		
 		Vector3 point2 = camera.WorldToScreenPoint (worldPoint);
 		
-		float result = point2.x;
-		return result;
+		return point2.x;
 	}
 }

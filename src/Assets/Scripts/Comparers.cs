@@ -22,8 +22,7 @@ public static class Comparers
                 return -1;
             }
 
-            Vector3 pos = x.transform.position;
-            return pos.z.CompareTo(y.transform.position.z);
+            return x.transform.position.z.CompareTo(y.transform.position.z);
         }
     };
 

@@ -46,7 +46,7 @@ public class HorizontalCardLayout2 : BaseLayout2
         for (int i = this.transform.childCount - 1; i >= 0; i--)
         {
             Transform siblingTransform = this.transform.GetChild(i);
-            if (siblingTransform.transform.position.x <= pos.x)
+            if (siblingTransform.position.x <= pos.x)
             {
                 index = i + 1;
                 break;

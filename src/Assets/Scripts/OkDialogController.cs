@@ -16,11 +16,11 @@ public class OkDialogController : MonoBehaviour
     {
         get
         {
-            return textField.GetComponent<Text>().text;
+            return textField.text;
         }
         set
         {
-            textField.GetComponent<Text>().text = value;
+            textField.text = value;
         }
     }
 

@@ -93,7 +93,7 @@ public class PlayerStatisticsController : MonoBehaviour {
             gamesStarted = PlayerStatisticsController.GamesStarted,
             gamesWon = PlayerStatisticsController.GamesWon,
             gamesLost = PlayerStatisticsController.GamesLost,
-            appVersion = Application.version.ToString()
+            appVersion = Application.version
         };
         string json = JsonUtility.ToJson(bean);
         WWWForm form = new WWWForm();

@@ -226,7 +226,7 @@ namespace Phase10
                     stockPileRandom.Next(0, 100) < (DIFFICULTY_PERCENT_FACTOR * gameSettings.Difficulty))
                 {
                     Debug.Log("Tune card");
-                    card.Value = 0;
+                    card.Value = Card.JOCKER_VALUE;
                     card.color = 0;
                 }
 
@@ -251,13 +251,13 @@ namespace Phase10
             if (rndCardValue >= 104)
             {
                 // skips
-                cardValue = -1;
+                cardValue = Card.SKIP_VALUE;
                 cardColor = 5;
             }
             else if (rndCardValue >= 96)
             {
                 // jokers
-                cardValue = 0;
+                cardValue = Card.JOCKER_VALUE;
                 cardColor = 5;
             }
             else

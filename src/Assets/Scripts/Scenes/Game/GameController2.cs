@@ -218,9 +218,9 @@ public class GameController2 : MonoBehaviour
         discardPile.SynchronizeUI();
 
         List<CardController2> actionCardControllers = new List<CardController2>();
-        for (int i = 0; i < draggedCardContainer.transform.childCount; ++i)
+        for (int i = 0; i < draggedCardContainer.childCount; ++i)
         {
-            Transform child = draggedCardContainer.transform.GetChild(i);
+            Transform child = draggedCardContainer.GetChild(i);
             CardController2 card = child.GetComponent<CardController2>();
 
             if (card == null)
@@ -265,8 +265,7 @@ public class GameController2 : MonoBehaviour
         foreach (Card card in cards)
         {
             CardController2 cardObject = GetCardGameObjectForCard(card);
-            CardController2 cardController = cardObject.GetComponent<CardController2>();
-            cardController.Card = card;
+            cardObject.Card = card;
         }
     }
 
@@ -275,7 +274,7 @@ public class GameController2 : MonoBehaviour
         SaveMovePoint();
 
         Card card = GameState.GetNextCardFromStock(false, false);
-        card.Value = 0; // value 0 means wildcard
+        card.Value = Card.JOCKER_VALUE;
         card.color = 5; // again intended to be wildcard (but i lost track)
         GameState.GetPlayerState(0).HandCards.Add(card);
 
@@ -429,10 +428,9 @@ public class GameController2 : MonoBehaviour
         }
 
         cardObject = CreateNewCardObject(card);
-        CardController2 ctrl = cardObject.GetComponent<CardController2>();
 
-        ctrl.Card = card;
-        ctrl.ShowBackside = backside;
+        cardObject.Card = card;
+        cardObject.ShowBackside = backside;
 
         cardObject.gameObject.name = card.ToString();
         CardGameObjects[card.Id] = cardObject;

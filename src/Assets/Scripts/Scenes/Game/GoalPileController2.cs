@@ -45,8 +45,6 @@ public class GoalPileController2 : MonoBehaviour, ICardReceiver
                 {
                     containerRect.PositionAndScaleToMatch(card.transform);
                 }
-
-                firstLayout = false;
             }
 
             cardContainer.SetCards(cards);

@@ -14,8 +14,8 @@ public class GameSettingsController : MonoBehaviour
     void Start()
     {
         sliderDifficulty.GetComponent<Slider>().value = PlayerPrefs.GetFloat("difficulty", 0.0f);
-        sliderNumberOfPlayers.GetComponent<Slider>().value = (float)PlayerPrefs.GetInt("players", 4);
-        toggleRandomPhases.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("random_phases", 0) == 0 ? false : true;
+        sliderNumberOfPlayers.GetComponent<Slider>().value = PlayerPrefs.GetInt("players", 4);
+        toggleRandomPhases.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("random_phases", 0) != 0;
         UpdateNumberOfPlayers();
     }
 
