@@ -9,8 +9,8 @@ using UnityEngine;
 using Xunit;
 using static PlayerSession;
 
-// One test a job, played through the Player's scenes and commands.
-public class JobTests
+// The game played through the Player's scenes and commands, one test for each part.
+public class GamePlayTests
 {
     [Fact]
     public void MainMenuShowsVersionHidesResumeWithoutSavedGameAndQuits()
